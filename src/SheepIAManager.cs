@@ -1,0 +1,333 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Each physics step, this groups sheep into flocks from each sheep's sheepsInFlock neighbours. It
+/// then drives every flock as a whole: bark beats seeing the dog, and seeing the dog beats calm.
+/// </summary>
+public class SheepIAManager : MonoBehaviour {
+
+	public List<SheepIA> sheeps;
+	public int [] idFlocks;
+
+	private List<SheepIA> sheepsNotGrouped, sheepsGrouped;
+
+    void Start () {
+		SheepIA[] allSheep = GetComponentsInChildren<SheepIA> ();
+		for (int i = 0; i < allSheep.Length; i++) {
+            sheeps.Add (allSheep [i]);
+
+        }
+        
+        // At most half as many flock slots as sheep, because a flock needs two or more sheep. For
+        // example, 7 sheep give 3 slots. With fewer than 2 sheep there are no slots.
+        idFlocks = new int[Mathf.FloorToInt (sheeps.Count / 2)];
+		for (int i = 0; i < idFlocks.Length; i++) {
+
+			// -1 marks a free slot. A used slot holds its index+1, so flock ids start at 1.
+			idFlocks [i] = -1;
+
+	    }
+
+
+		sheepsNotGrouped = new List<SheepIA> ();
+	}
+
+	
+
+	void FixedUpdate(){
+		#region  Check of the flocks and number of Flocks
+		sheepsNotGrouped.Clear ();
+		for (int i = 0; i < sheeps.Count; i++) {
+			SheepIA tempI = sheeps [i];
+			if (tempI.sheepsInFlock.Count > 0) {
+				tempI.hasGroup = true;
+				if ( tempI.idFlock == -1) {
+					bool hasIdFlock = false;
+
+					// An ungrouped sheep joins the first neighbour that already has a flock id.
+					for (int k = 0; k < tempI.sheepsInFlock.Count && !hasIdFlock; k++) {
+
+						 if(tempI.sheepsInFlock [k].idFlock != -1){
+							hasIdFlock = true;
+							tempI.idFlock = tempI.sheepsInFlock [k].idFlock;
+						}
+					}
+
+
+
+
+					if (!hasIdFlock) {
+						// This returns -1 when no slot is free, and then the sheep and its
+						// neighbours stay id -1.
+						tempI.idFlock = FindFreeIDFlock ();                       
+						for (int j = 0; j < tempI.sheepsInFlock.Count; j++) {
+							tempI.sheepsInFlock [j].hasGroup = true;
+							tempI.sheepsInFlock [j].idFlock = tempI.idFlock;                         
+						}
+					}
+
+				} else {
+
+					// Comprueba si la nueva oveja asimila a alguna otra manada , si es asi mete a todas las ovejas de su manada dentro de esta.
+
+					bool hasANewFlockMerge = false;
+					int i1 = 0, idFlock = -1;
+					while (!hasANewFlockMerge && i1 < tempI.sheepsInFlock.Count) {
+
+						if ((tempI.sheepsInFlock [i1].idFlock != -1 && tempI.idFlock != -1 )&& (tempI.sheepsInFlock [i1].idFlock != tempI.idFlock  )) {
+							
+							hasANewFlockMerge = true;
+							// When two flocks touch, both take the lower id, so merges always move
+							// toward the smaller id.
+							idFlock = Mathf.Min ( tempI.sheepsInFlock [i1].idFlock, tempI.idFlock);
+						}
+
+						i1++;
+					}
+
+					if (hasANewFlockMerge) {                        
+						tempI.idFlock = idFlock;
+						for (int j = 0; j < tempI.sheepsInFlock.Count; j++) {
+							tempI.sheepsInFlock [j].idFlock = idFlock;                         
+						}
+					} 
+					int l = 0;
+					// The slot table is rebuilt from the ids still in use, so the slots of
+					// merged-away flocks become free. Id n is stored at index n-1.
+					int[] tempA = new int[idFlocks.Length];
+					for(int k = 0; k < tempA.Length;k++){
+						
+						tempA[k] = -1;
+					}
+					while (l < sheeps.Count) {
+						if(sheeps[l].idFlock > 0 ){
+							if(tempA [sheeps[l].idFlock-1] == -1){
+							tempA [sheeps[l].idFlock -1] = sheeps [l].idFlock;
+							}
+
+						}
+
+						l++;
+					}
+				
+					idFlocks = tempA;
+				}
+
+
+
+			} else {
+				// A sheep with no neighbours leaves its flock and stops being scared.
+				if (tempI.hasGroup) {
+					if (tempI.scared) {
+						tempI.scared = false;	
+					}
+				}
+				tempI.idFlock = -1;
+				tempI.hasGroup = false;
+				sheepsNotGrouped.Add (tempI);
+			}
+
+
+		}//for
+
+		#region Go back to NotScared Status For those ones who can´t be grouped
+		for (int i = 0; i < sheepsNotGrouped.Count; i++) { 
+			SheepIA tempI = sheepsNotGrouped [i];
+            // Lone sheep go back to eating only when no other behaviour is active.
+            if (!tempI.actingAlone && !tempI.scared && !tempI.obstacleFound && (!tempI.countToNormal && !tempI.hearTheDogBarking)) {
+
+				tempI.actingAlone = true;
+				tempI.stateAlone = "Eat";
+			}
+		}//
+		#endregion
+		#endregion
+		#region  DoAction to each group
+		// Only one action is applied per flock per step, in priority order: bark, then dog seen,
+		// then calm.
+		for (int i = 0; i < idFlocks.Length; i++) {
+
+			if (idFlocks [i] != -1) {
+				if (isBarkingGroup(idFlocks[i] )  ) {
+					FrightenedGroup (idFlocks [i]);
+				} else {
+					if (isScaredGroup (idFlocks [i])) {
+						ScaredGroup (idFlocks [i]);                  
+					}
+					else {
+						NotScaredGroup (idFlocks [i]);              
+					}
+				}
+			}
+		}
+		#endregion
+
+
+	}
+	private bool isScaredGroup(int _idFlock){
+		bool isScared = false;
+		int i = 0;
+		List <SheepIA> tempOvejas = new List<SheepIA> ();
+		while (i < sheeps.Count) {
+			if (sheeps [i].idFlock == _idFlock) {
+				tempOvejas.Add (sheeps [i]);	
+			}
+			i++;
+		}
+		i = 0;
+		while (i < tempOvejas.Count && !isScared) {
+			if(tempOvejas[i].seeTheDog){
+				isScared = true;
+
+			}
+			i++;
+		}
+
+
+		return isScared;
+
+	}
+
+	private bool isBarkingGroup(int _idFlock){
+		bool isBark = false;
+		int i = 0;
+		List <SheepIA> tempOvejas = new List<SheepIA> ();
+		while (i < sheeps.Count) {
+			if (sheeps [i].idFlock == _idFlock) {
+				tempOvejas.Add (sheeps [i]);	
+			}
+			i++;
+		}
+		i = 0;
+		while (i < tempOvejas.Count && !isBark) {
+			if(tempOvejas[i].hearTheDogBarking){
+				isBark = true;
+
+			}
+			i++;
+		}
+
+
+		return isBark;
+
+	}
+
+	private void NotScaredGroup(int _idFlock){
+		int i = 0;
+		List <SheepIA> tempOvejas = new List<SheepIA> ();
+		while (i < sheeps.Count) {
+			if (sheeps [i].idFlock == _idFlock) {
+				tempOvejas.Add (sheeps [i]);	
+			}
+			i++;
+		}
+		i = 0;
+		while (i < tempOvejas.Count) {
+			tempOvejas [i].actingAlone = false;
+			// Scared sheep do not stop at once. They switch to countToNormal, and sheep still
+			// reacting to a bark keep moving.
+			if (tempOvejas [i].scared || tempOvejas [i].countToNormal) {
+				tempOvejas [i].scared = false;
+				tempOvejas [i].countToNormal = true;
+			}
+			else if(!tempOvejas[i].hearTheDogBarking){
+				tempOvejas [i].Stop ();
+			}
+			i++;
+		}
+
+	}
+	private void ScaredGroup(int _idFlock){
+		List <SheepIA> tempOvejas = new List<SheepIA> ();
+		int i = 0;
+		//Recogemos en la lista todas las ovejas que pertenezcan a esa manada
+		i = 0;
+		while (i < sheeps.Count) {
+			if (sheeps [i].idFlock == _idFlock) {
+				tempOvejas.Add (sheeps [i]);
+			}
+			i++;
+		}
+		// Calculamos el punto medio de todas las ovejas y cadapara conseguir la posición relativa con respecto al perro,
+		// con esa posición conseguiremos la rotación para que puedan correr todas las ovejas en la misma dirección
+		Vector3 _distanceToDog = Vector3.zero;
+		i = 0;
+		while (i < tempOvejas.Count) {
+			_distanceToDog += tempOvejas [i].transform.position - tempOvejas [i].dog_go.transform.position ;
+
+			i++;
+		}
+
+		// The average sheep-minus-dog vector, so the whole flock runs in one direction away from
+		// the dog. For example, offsets (2,0,0) and (4,0,2) average to (3,0,1). The list is never
+		// empty, because the id came from a live sheep.
+		_distanceToDog/= tempOvejas.Count; //Promedio de distancia perro-oveja
+		// Recoge la distancia de todas, la divide respecto de el numero de ovejas y modifica la rotación
+
+		Vector3 posInitialRunningSheeps = new Vector3 ();
+		i = 0;
+		while (i < tempOvejas.Count) {
+			tempOvejas[i].sheepBody.isKinematic = false;
+			tempOvejas[i].scared = true;
+			tempOvejas [i].countToNormal = false;
+			tempOvejas [i].actingAlone = false;
+			tempOvejas [i].obstacleFound = false;
+			posInitialRunningSheeps = _distanceToDog;
+			tempOvejas [i].rX = posInitialRunningSheeps.x ;
+			tempOvejas [i].rZ = posInitialRunningSheeps.z ;
+			i++;
+		}
+
+	}
+
+	private void FrightenedGroup(int _idFlock){
+		List <SheepIA> tempOvejas = new List<SheepIA> ();
+		int i = 0;
+		//Recogemos en la lista todas las ovejas que pertenezcan a esa manada
+		i = 0;
+		while (i < sheeps.Count) {
+			if (sheeps [i].idFlock == _idFlock) {
+				tempOvejas.Add (sheeps [i]);
+			}
+			i++;
+		}
+		Vector3 _distanceToDog = Vector3.zero;
+		i = 0;
+		while (i < tempOvejas.Count) {
+			// Unlike ScaredGroup, each sheep flees along its own offset from the dog. The offsets
+			// are not averaged.
+			_distanceToDog = tempOvejas [i].transform.position - tempOvejas [i].dog_go.transform.position ;
+
+			tempOvejas[i].sheepBody.isKinematic = false;
+			tempOvejas[i].scared = false;
+			tempOvejas [i].countToNormal = false;
+			tempOvejas [i].actingAlone = false;
+			tempOvejas [i].obstacleFound = false;
+			tempOvejas[i].hearTheDogBarking = true;
+			tempOvejas[i].DoStopHearDogBarking();
+			tempOvejas [i].rX = _distanceToDog.x ;
+			tempOvejas [i].rZ = _distanceToDog.z ;
+			i++;
+		}
+
+	}
+
+	/// <summary>
+	/// Claims the first free slot and returns its id, index+1. It returns -1 when every slot is
+	/// taken. The Length==0 branch can never run inside the loop.
+	/// </summary>
+	private int FindFreeIDFlock(){
+		int freeID = -1;
+		for (int i = 0; i < idFlocks.Length &&  freeID == -1; i++) {			
+			if (idFlocks.Length == 0) {
+				freeID = 1;
+			} else if(idFlocks [i] == -1){
+
+				idFlocks [i] = i + 1;
+				freeID = idFlocks [i];
+			}
+		}
+		return freeID;
+	}	
+}
