@@ -99,13 +99,11 @@ public class ChooseCard : MonoBehaviour {
                 case 0:
                     auxiliarSprite = cardsManager.worldCardOneBone;
                     MainMenuManager.instance.AddBones(1);
-                    // This sets the saved bone total to a fixed value rather than adding to it.
-                    PlayerPrefs.SetInt("bones", 1);
                     Analytics.CustomEvent("CARD_REWARD_WORLD", new Dictionary<string, object> { { "World", "World" + gameManager.world }, { "Reward", "Bones1" } });
                     break;
                 case 1:
                     auxiliarSprite = cardsManager.worldCardHundrerBone;
-                    PlayerPrefs.SetInt("bones", 100);
+                    MainMenuManager.instance.AddBones(100);
                     Analytics.CustomEvent("CARD_REWARD_WORLD", new Dictionary<string, object> { { "World", "World" + gameManager.world }, { "Reward", "Bones100" } });
                     break;
                 case 2:

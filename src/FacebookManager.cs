@@ -87,8 +87,7 @@ public class FacebookManager : MonoBehaviour {
             isLogged = false;
 			Debug.Log ("Facebook Logged Out");
 
-            // The flag is only ever written as 0 in this file, so nothing shown here makes this
-            // branch run.
+            // A login stores 1 and a logout 0, so a player who left logged in is logged in again.
             if (PlayerPrefs.HasKey("IsLoggedFacebook") && PlayerPrefs.GetInt("IsLoggedFacebook") == 1)
             {
                 FBLogin();
@@ -273,6 +272,7 @@ public class FacebookManager : MonoBehaviour {
             });
 
             isLogged = true;
+            PlayerPrefs.SetInt("IsLoggedFacebook", 1);
 
             AccessToken aToken = AccessToken.CurrentAccessToken;
             Debug.Log (aToken.UserId);

@@ -54,14 +54,20 @@ public class GPGDemo : MonoBehaviour
 
     public void OnShowLeaderBoard(string _leaderboard)
     {
+        PlayGamesPlatform.Instance.ShowLeaderboardUI(_leaderboard);
     }
 
     public void OnAddScoreToLeaderBoard(int _score, string _leaderboard)
     {
+        Social.ReportScore(_score, _leaderboard, (bool success) =>
+        {
+            Debug.Log(success ? "Score added" : "Score not added");
+        });
     }
 
 
     public void OnLogOut()
     {
+        PlayGamesPlatform.Instance.SignOut();
     }
 }

@@ -443,7 +443,7 @@ public class GameManager : Singleton<GameManager>
             PlayerPrefs.SetInt("Stars", auxiliarStars + totalStars);
 
             // CARTAS
-            PlayerPrefs.SetInt("LevelAgain" + world + "" + stage, 0);
+            PlayerPrefs.SetInt("LevelAgain" + world + "-" + stage, 0);
             cardsMustAppear = true;
         }
     }
@@ -521,5 +521,6 @@ public class GameManager : Singleton<GameManager>
 
     public void PlaySoundButton()
     {
+        AudioManager.Instance.PlaySound(AudioManager.ClipNames.click);
     }
 }

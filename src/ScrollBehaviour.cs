@@ -12,5 +12,6 @@ public class ScrollBehaviour : MonoBehaviour
     {
         // Rate is in UV units per second. For example, (1,0) shifts one full tile per second.
         uvOffset += (uvAnimationRate * Time.deltaTime);
+        GetComponent<Renderer>().materials[materialIndex].SetTextureOffset(textureName, uvOffset);
     }
 }

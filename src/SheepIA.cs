@@ -294,6 +294,45 @@ public class SheepIA : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The sheep's trigger: other sheep inside are its flock neighbours, and the dog inside is seen,
+    /// and heard while it barks.
+    /// </summary>
+    private void OnTriggerEnter(Collider _other)
+    {
+        SheepIA _sheep = _other.GetComponent<SheepIA>();
+        if (_sheep != null && _sheep != this && !sheepsInFlock.Contains(_sheep))
+        {
+            sheepsInFlock.Add(_sheep);
+        }
+        else if (_other.tag == "Dog")
+        {
+            seeTheDog = true;
+        }
+    }
+
+    private void OnTriggerStay(Collider _other)
+    {
+        if (_other.tag == "Dog" && GameManager.Instance.barking)
+        {
+            hearTheDogBarking = true;
+            DoStopHearDogBarking();
+        }
+    }
+
+    private void OnTriggerExit(Collider _other)
+    {
+        SheepIA _sheep = _other.GetComponent<SheepIA>();
+        if (_sheep != null)
+        {
+            sheepsInFlock.Remove(_sheep);
+        }
+        else if (_other.tag == "Dog")
+        {
+            seeTheDog = false;
+        }
+    }
+
     private void OnCollisionExit(Collision _col)
     {
         if (_col.gameObject.tag == "Obstacle")

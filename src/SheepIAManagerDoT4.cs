@@ -567,6 +567,20 @@ public class SheepIAManagerDoT4 : MonoBehaviour
 
 	private void makeSheepAnim(Animator anim, float velocity)
 	{
+		bool moving = velocity > sheepMovementThreshold;
+		for(int i = 0; i < anim.layerCount;i++)
+		{
+			string name = anim.GetLayerName(i);
+			if(name == "base")
+			{
+				anim.SetLayerWeight(i, moving ? 0 : 1);
+			}
+			else if(name == "moving")
+			{
+				anim.SetLayerWeight(i, moving ? 1 : 0);
+			}
+		}
+		anim.SetFloat("moving_speed", sheepAnimSpeed * velocity);
 	}
 
 	private void mergeStatuses(ref SheepFrightenedStatus dst, ref SheepFrightenedStatus src1, ref SheepFrightenedStatus src2, float mix)

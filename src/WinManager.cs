@@ -161,7 +161,7 @@ public class WinManager : MonoBehaviour
         if (!PlayerPrefs.HasKey("FinishedWorld"))
         {
             int stars = PlayerPrefs.GetInt("Stars");
-            int bones = PlayerPrefs.GetInt("Bones");
+            int bones = PlayerPrefs.GetInt("bones");
             if (currentWorld_int + 1 >= 5 && currentLevel_int + 1 > 10)
             {
                 string WORLD_FINISHED = "WORLD_FINISHED";
@@ -169,6 +169,7 @@ public class WinManager : MonoBehaviour
                 WORLD_FINISHED_DICTIONARY.Add("Stars", stars);
                 WORLD_FINISHED_DICTIONARY.Add("Bones", bones);
                 Analytics.CustomEvent(WORLD_FINISHED, WORLD_FINISHED_DICTIONARY);
+                PlayerPrefs.SetInt("FinishedWorld", 1);
 
             }
         }
@@ -331,6 +332,7 @@ public class WinManager : MonoBehaviour
     #region GooglePlay
     public void ShowLeaderboards()
     {
+        GPGDemo.instance.OnShowAllLeaderBoard();
     }
     #endregion
 }
