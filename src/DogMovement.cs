@@ -7,7 +7,7 @@ using UnityEngine;
 public class DogMovement : MonoBehaviour
 {
     public float moveSpeed = 5.0f;
-    public float inertia = 2.0f;
+    public float inertia = 8.0f;
     public bool dogStops;
     public bool inertiaYet;
     public Animator myAnimator;

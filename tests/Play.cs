@@ -31,9 +31,10 @@ static class Play
     }
 
     /// <summary>A stage reached from the menu's Play, with the saved world and level set.</summary>
-    public static GameManager Stage(int world, int level)
+    public static GameManager Stage(int world, int level, System.Action saved = null)
     {
         Menu();
+        saved?.Invoke();
         PlayerPrefs.SetInt("CurrentWorld", world - 1);
         PlayerPrefs.SetInt("CurrentLevelWorld" + world, level);
         MainMenuManager.instance.Play();
