@@ -16,8 +16,15 @@ static class Play
     public static void Menu()
     {
         PlayerPrefs.DeleteAll();
+        Reopen();
+    }
+
+    /// <summary>The program started again on the same device, at its main menu.</summary>
+    public static void Reopen()
+    {
         Restart("Splash");
         Host.LoadNow("MainMenu");
+        Host.Frame();
     }
 
     /// <summary>The program started again on the same device: PlayerPrefs are kept.</summary>
