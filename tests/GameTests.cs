@@ -59,6 +59,7 @@ public class GameTests
         AudioManager audio = AudioManager.Instance;
         AudioSource music = audio.music.GetComponent<AudioSource>();
         Assert.Equal(("GamePlay", true), (music.clip.name, music.isPlaying));
+        audio.currentClip = null;
         game.PlaySoundButton();
         Assert.Equal("click", audio.currentClip.name);
         Assert.Equal("click", audio.GetComponent<AudioSource>().played[^1].name);
