@@ -66,7 +66,6 @@ public class DogMovement : MonoBehaviour
         }
 
         GameManager.Instance.dogMoving = dogRigidbody.velocity != Vector3.zero;
-        myAnimator.SetFloat("speed", dogRigidbody.velocity.magnitude);
     }
 
     void Update()
