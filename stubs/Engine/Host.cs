@@ -253,7 +253,6 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1;
         public static float time => (float)Host.time;
         public static float timeSinceLevelLoad => (float)(Host.time - Host.levelLoadTime);
-        public static int frameCount => Host.frame;
     }
 
     public enum KeyCode
@@ -275,7 +274,7 @@ namespace UnityEngine
     {
         internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         internal static readonly List<Touch> touches = new List<Touch>();
-        static HashSet<KeyCode> heldBefore = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>(), released = new HashSet<KeyCode>();
+        static HashSet<KeyCode> heldBefore = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>();
 
         /// <summary>Host-facing: holds or lets go of a key from the next frame on.</summary>
         public static void SetKey(KeyCode key, bool down)
@@ -293,13 +292,11 @@ namespace UnityEngine
         internal static void BeginFrame()
         {
             pressed = new HashSet<KeyCode>(held.Except(heldBefore));
-            released = new HashSet<KeyCode>(heldBefore.Except(held));
             heldBefore = new HashSet<KeyCode>(held);
         }
 
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => pressed.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => released.Contains(key);
         public static int touchCount => touches.Count;
         public static Touch GetTouch(int index) => touches[index];
     }
@@ -315,14 +312,11 @@ namespace UnityEngine
         static readonly Dictionary<string, object> values = new Dictionary<string, object>();
         public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
         public static void SetInt(string key, int value) => values[key] = value;
-        public static float GetFloat(string key, float defaultValue = 0) => values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-        public static void SetFloat(string key, float value) => values[key] = value;
         public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
         public static void SetString(string key, string value) => values[key] = value;
         public static bool HasKey(string key) => values.ContainsKey(key);
         public static void DeleteKey(string key) => values.Remove(key);
         public static void DeleteAll() => values.Clear();
-        public static void Save() { }
     }
 
     public static class Debug
@@ -330,15 +324,12 @@ namespace UnityEngine
         /// <summary>Where the log goes; standard output unless the host points it elsewhere.</summary>
         public static Action<string> Output = Console.WriteLine;
         public static void Log(object message) => Output(message?.ToString() ?? "Null");
-        public static void LogWarning(object message) => Log(message);
-        public static void LogError(object message) => Log(message);
     }
 
     public class AsyncOperation : YieldInstruction
     {
         internal string scene;
         public bool isDone => !Host.pendingLoads.Contains(scene);
-        public float progress => isDone ? 1 : 0;
     }
 }
 

@@ -49,7 +49,6 @@ namespace UnityEngine
         public AudioClip clip;
         public bool mute;
         public bool loop;
-        public float volume = 1;
         public bool isPlaying { get; private set; }
 
         /// <summary>The clips played once on this source, the latest last.</summary>
@@ -66,7 +65,6 @@ namespace UnityEngine
         public Material(string name) { this.name = name; }
         public void SetTextureOffset(string textureName, Vector2 offset) => offsets[textureName] = offset;
         public Vector2 GetTextureOffset(string textureName) => offsets.TryGetValue(textureName, out Vector2 v) ? v : Vector2.zero;
-        public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
     }
 
     public class Renderer : Component
@@ -74,7 +72,6 @@ namespace UnityEngine
         public bool enabled = true;
         public Material[] materials = new Material[0];
         public Material material { get => materials.FirstOrDefault(); set => materials = new[] { value }; }
-        public Material sharedMaterial { get => material; set => material = value; }
     }
 
     public class Sprite : Object
