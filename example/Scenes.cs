@@ -224,7 +224,8 @@ public static class Scenes
     static void Ear(string name, GameObject sheep, SheepMovement movement, bool barkNeeded, float radius)
     {
         GameObject ear = Obj(name, sheep.transform);
-        ear.tag = "SheepEar";
+        // Sheep group through the ears that hear the dog's presence.
+        ear.tag = barkNeeded ? "Untagged" : "SheepEar";
         Add<CapsuleCollider>(ear, c => c.isTrigger = true);
         Add<SheepEscape>(ear, e =>
         {
@@ -346,6 +347,10 @@ public static class Scenes
         GameObject torch = Obj("Torch", null, -13, 0, 0);
         torch.tag = "Torch";
         Add<SphereCollider>(torch, c => { c.isTrigger = true; c.radius = 2; });
+        SheepMovement torchSheep = Sheep("TorchSheep", new Vector3(-13, 0, 8), dogBody).GetComponent<SheepMovement>();
+        torchSheep.lightSheep = true;
+        torchSheep.lightFound = true;
+        torchSheep.torch = torch.transform;
         GameObject fence = Obj("Fence", null, -20, 0, -4);
         fence.tag = "Valla";
         Add<BoxCollider>(fence, c => c.size = new Vector3(10, 2, 0.5f));

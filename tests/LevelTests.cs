@@ -250,6 +250,30 @@ public class LevelTests
     // ---- rules ----
 
     [Fact]
+    public void SheepFollowATorchStayOrWalkOnAfterFleeing()
+    {
+        Play.Stage(1, 2);
+        SheepMovement torchSheep = Get<SheepMovement>("TorchSheep");
+        Play.Wait(6);
+        Assert.InRange(Vector3.Distance(torchSheep.transform.position, Play.Named("Torch").transform.position), 4.5f, 5.1f);
+        Assert.True(torchSheep.myAnimator.GetBool("Eat"));
+
+        SheepMovement sheep = Get<SheepMovement>("Sheep1");
+        sheep.transform.position = new Vector3(-8, 0, 20);   // away from the others
+        sheep.sheepStay = true;
+        Play.Wait(0.5f);
+        Assert.True(sheep.myAnimator.GetBool("Eat"));
+        sheep.sheepStay = false;
+        Dog.position = new Vector3(-8, 0, 18);
+        Play.Wait(0.1f);
+        Assert.True(sheep.earNear && sheep.myAnimator.GetBool("Run"));
+        Dog.position = new Vector3(0, 0, -10);
+        Play.Wait(0.1f);
+        Assert.False(sheep.earNear || sheep.myAnimator.GetBool("Run"));
+        Assert.True(sheep.myAnimator.GetBool("Walk"));
+    }
+
+    [Fact]
     public void HearingRangeShrinksWithStealthAndWidensWithBark()
     {
         StageWithDog2(1, ("Dog2_Skill_Stealth", 2), ("Dog2_Skill_Bark", 2));
@@ -330,6 +354,8 @@ public class LevelTests
         Play.Stage(1, 2);
         var flock = Play.Find<SheepIAManagerDoT4>();
         flock.sheepsDefaultFrightenedStatus.sheepsnoiseForceMagnitude = 0;
+        flock.sheepsDefaultFrightenedStatus.sheepsnoiseForceChangeProbability = 1;
+        flock.sheepsVelocityTransferenceProbability = 0;
         Rigidbody[] sheep = Enumerable.Range(1, 3).Select(i => Get<Rigidbody>("ForceSheep" + i)).ToArray();
         Play.Wait(0.5f);
         Assert.True(sheep[0].velocity.x > 0 && sheep[2].velocity.x < 0);   // drawn together
