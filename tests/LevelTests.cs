@@ -82,6 +82,9 @@ public class LevelTests
         Play.Wait(0.2f);
         Assert.True(first.velocity.x > 0.9f);
         Assert.True(first.velocity.magnitude < 1.5f);   // capped at sheepsMaxVelocity 1 before the last push
+        Animator animator = first.GetComponent<Animator>();
+        Assert.Equal((0f, 1f), (animator.GetLayerWeight(0), animator.GetLayerWeight(1)));   // walking, not standing
+        Assert.True(animator.GetFloat("moving_speed") > 0.5f);
         var sheeps = (SheepIAManagerDoT4.SheepDescriptor[])typeof(SheepIAManagerDoT4)
             .GetField("sheeps", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Play.Find<SheepIAManagerDoT4>());
         Assert.True(sheeps[0].frightenedPercent > 2 * sheeps[2].frightenedPercent);
