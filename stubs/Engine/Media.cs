@@ -55,7 +55,6 @@ namespace UnityEngine
         public List<AudioClip> played { get; } = new List<AudioClip>();
 
         public void Play() => isPlaying = clip != null;
-        public void Stop() => isPlaying = false;
         public void PlayOneShot(AudioClip oneShot) => played.Add(oneShot);
     }
 
