@@ -133,10 +133,8 @@ namespace UnityEngine
                 pendingLoads.RemoveAt(0);
                 foreach (GameObject go in objects.Where(g => g.transform.parent == null && !g.keptOnLoad).ToList()) DestroyNow(go);
                 int first = objects.Count;
-                suspended = true;
                 bool known;
-                try { known = SceneContent != null && SceneContent(scene); }
-                finally { suspended = false; }
+                using (Suspend()) known = SceneContent != null && SceneContent(scene);
                 if (!known)
                 {
                     Debug.Log("Scene '" + scene + "' couldn't be loaded");
