@@ -1,12 +1,15 @@
 // The start of the game: it does the engine's part on the stand-in of stubs/, loading the scenes
-// of Scenes.cs from "Splash" on, and plays the game from typed commands, one a line:
+// of Scenes.cs from "Splash" on, with PlayerPrefs kept in a file between runs, and plays the game from typed commands, one a line:
 //   wait S              run S seconds of frames
 //   key K S             hold key K (A, S, D, K, Q, W, X, Z, UpArrow, ...) for S seconds
+//   press K, release K  hold key K down, let it go (frames run only through other commands)
+//   touch X Y, lift     put one finger on the screen at X Y or move it there, take it off
 //   call Type.Method [args]   what a button's click does: calls that public method
 //   open NAME, close NAME     a button that shows or hides the object of that name
 //   show                the active scene and the text of every active Text and TextMesh
 using System;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -17,6 +20,7 @@ public static class Program
 {
     public static void Main()
     {
+        PlayerPrefs.KeepIn(PrefsFile);
         Host.SceneContent = Scenes.Build;
         Host.LoadNow("Splash");
         string line;
@@ -35,17 +39,34 @@ public static class Program
         }
     }
 
+    /// <summary>Where the device keeps PlayerPrefs for this user; deleting it starts a fresh install.</summary>
+    public static readonly string PrefsFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SheepHerding", "PlayerPrefs.txt");
+
     public static string Command(string[] words)
     {
         switch (words[0])
         {
             case "wait" when words.Length == 2:
-                Host.Run(Seconds(words[1]));
+                Host.Run(Number(words[1]));
                 return "";
             case "key" when words.Length == 3 && Enum.TryParse(words[1], out KeyCode key):
                 Input.SetKey(key, true);
-                Host.Run(Seconds(words[2]));
+                Host.Run(Number(words[2]));
                 Input.SetKey(key, false);
+                Host.Frame();
+                return "";
+            case "press" when words.Length == 2 && Enum.TryParse(words[1], out KeyCode pressed):
+            case "release" when words.Length == 2 && Enum.TryParse(words[1], out pressed):
+                Input.SetKey(pressed, words[0] == "press");
+                return "";
+            case "touch" when words.Length == 3:
+                var finger = new Vector2(Number(words[1]), Number(words[2]));
+                Input.SetTouches(new Touch { position = finger, phase = Input.touchCount == 0 ? TouchPhase.Began : TouchPhase.Moved });
+                Host.Frame();
+                Input.SetTouches(new Touch { position = finger, phase = TouchPhase.Stationary });
+                return "";
+            case "lift" when words.Length == 1:
+                Input.SetTouches();
                 Host.Frame();
                 return "";
             case "call" when words.Length >= 2 && words[1].Contains('.'):
@@ -63,7 +84,7 @@ public static class Program
         return "Not understood: " + string.Join(" ", words) + "\n";
     }
 
-    static float Seconds(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+    static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
     static bool InPrefabs(GameObject go) => go.transform.root.gameObject.name == "Prefabs";
 

@@ -351,6 +351,10 @@ public static class Scenes
         torchSheep.lightSheep = true;
         torchSheep.lightFound = true;
         torchSheep.torch = torch.transform;
+        // A sheep that stays eating where it is, and whose ears widen when the dog comes.
+        GameObject stayingSheep = Sheep("StayingSheep", new Vector3(14, 0, 20), dogBody);
+        stayingSheep.GetComponent<SheepMovement>().sheepStay = true;
+        foreach (SheepEscape ear in stayingSheep.GetComponentsInChildren<SheepEscape>(true)) ear.sheepBetterEscape = true;
         GameObject fence = Obj("Fence", null, -20, 0, -4);
         fence.tag = "Valla";
         Add<BoxCollider>(fence, c => c.size = new Vector3(10, 2, 0.5f));

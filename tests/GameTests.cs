@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class GameTests
@@ -8,9 +9,12 @@ public class GameTests
     public void LoadingScreen()
     {
         Play.Menu();
-        Host.LoadNow("Loading");
+        MainMenuManager.instance.Play();
+        Play.Wait(Host.LoadTime);
+        Assert.Equal("Loading", SceneManager.GetActiveScene().name);
         LoadingManager loading = Play.Find<LoadingManager>();
         Assert.Equal(".", loading.dots_txt.text);
+        string phrase = loading.phrase_txt.text;
         Play.Wait(1);
         Assert.Equal("..", loading.dots_txt.text);
         Play.Wait(1);
@@ -18,6 +22,9 @@ public class GameTests
         Play.Wait(1);
         Assert.Equal(".", loading.dots_txt.text);
         Assert.Contains(loading.phrase_txt.text, loading.phrases_str);
+        Assert.NotEqual(phrase, loading.phrase_txt.text);
+        Play.Wait(Host.LoadTime - 3);
+        Assert.Equal("Stage1-1", SceneManager.GetActiveScene().name);
     }
 
     [Fact]

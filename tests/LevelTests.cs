@@ -20,8 +20,7 @@ public class LevelTests
         foreach (var p in prefs) PlayerPrefs.SetInt(p.key, p.value);
         PlayerPrefs.SetInt("CurrentLevelWorld1", level);
         MainMenuManager.instance.Play();
-        Host.Frame();
-        Host.Frame();
+        Play.ThroughLoading();
     }
 
     // ---- jobs ----
@@ -261,12 +260,21 @@ public class LevelTests
         Assert.InRange(Vector3.Distance(torchSheep.transform.position, Play.Named("Torch").transform.position), 4.5f, 5.1f);
         Assert.True(torchSheep.myAnimator.GetBool("Eat"));
 
+        SheepMovement staying = Get<SheepMovement>("StayingSheep");
+        Assert.True(staying.myAnimator.GetBool("Eat"));
+        Near(new Vector3(14, 0, 20), staying.transform.position);
+        CapsuleCollider ear = staying.GetComponentInChildren<SheepEscape>().GetComponent<CapsuleCollider>();
+        Dog.position = new Vector3(14, 0, 18);
+        Play.Wait(0.04f);
+        Assert.True(staying.earNear);
+        Assert.Equal(5f, ear.radius);   // its ear widens to twice 2.5 while the dog is in it
+        Play.Wait(1);
+        Assert.False(staying.earNear);
+        Assert.Equal(2.5f, ear.radius);
+        Assert.True(Vector3.Distance(Dog.position, staying.transform.position) > 5);
+
         SheepMovement sheep = Get<SheepMovement>("Sheep1");
         sheep.transform.position = new Vector3(-8, 0, 20);   // away from the others
-        sheep.sheepStay = true;
-        Play.Wait(0.5f);
-        Assert.True(sheep.myAnimator.GetBool("Eat"));
-        sheep.sheepStay = false;
         Dog.position = new Vector3(-8, 0, 18);
         Play.Wait(0.1f);
         Assert.True(sheep.earNear && sheep.myAnimator.GetBool("Run"));

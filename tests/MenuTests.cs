@@ -35,7 +35,7 @@ public class MenuTests
         PlayerPrefs.SetInt("CurrentWorld", 1);
         PlayerPrefs.SetInt("CurrentLevelWorld2", 4);
         MainMenuManager.instance.Play();
-        Host.Frame();
+        Play.ThroughLoading();
         Assert.Equal("Stage2-4", SceneManager.GetActiveScene().name);
         Assert.True(Play.Logged("[scene] Loading"));
     }
@@ -45,7 +45,7 @@ public class MenuTests
     {
         Play.Menu();
         MainMenuManager.instance.Play();
-        Host.Frame();
+        Play.ThroughLoading();
         Assert.Equal("Stage1-1", SceneManager.GetActiveScene().name);
         Assert.Equal(1, PlayerPrefs.GetInt("CurrentLevelWorld1"));
     }

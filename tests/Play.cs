@@ -45,10 +45,12 @@ static class Play
         PlayerPrefs.SetInt("CurrentWorld", world - 1);
         PlayerPrefs.SetInt("CurrentLevelWorld" + world, level);
         MainMenuManager.instance.Play();
-        Host.Frame();
-        Host.Frame();
+        ThroughLoading();
         return GameManager.Instance;
     }
+
+    /// <summary>An asynchronous load as the game asks for it: the loading screen, then the scene's first frame.</summary>
+    public static void ThroughLoading() => Wait(2 * Host.LoadTime + Host.FrameTime);
 
     public static void Wait(float seconds) => Host.Run(seconds);
 

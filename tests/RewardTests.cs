@@ -38,7 +38,7 @@ public class RewardTests
         Assert.Equal(1, CardsOf(cards)[0].transform.localScale.x, 0.2);
 
         cards.ContinueGame();
-        Host.Frame();
+        Play.ThroughLoading();
         Assert.Equal("Stage2-2", SceneManager.GetActiveScene().name);
     }
 
@@ -60,8 +60,7 @@ public class RewardTests
         game.totalStars = 0;
         Play.Find<WinManager>().NextLevel();
         Play.Log.Clear();
-        Host.Frame();
-        Host.Frame();
+        Play.ThroughLoading();
         Assert.True(Play.Logged("[scene] Loading"));
     }
 

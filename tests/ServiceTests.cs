@@ -28,8 +28,7 @@ public class ServiceTests
         Assert.False(MainMenuManager.instance.FBInviteReward_go.activeSelf);
 
         MainMenuManager.instance.Play();
-        Host.Frame();
-        Host.Frame();
+        Play.ThroughLoading();
         Play.Win();
         Assert.True(Play.Named("ShareFB").activeSelf);
         Play.Find<WinManager>().ShareFB();

@@ -201,7 +201,7 @@ public class StageTests
         Assert.NotNull(Play.Find<CardsManager>());
         Assert.Equal(1, Play.Find<CardsManager>().optionSelected);
         win.NextLevel();
-        Host.Frame();
+        Play.ThroughLoading();
         Assert.Equal("Stage2-5", SceneManager.GetActiveScene().name);
         Assert.Equal(5, PlayerPrefs.GetInt("CurrentLevelWorld2"));
     }
@@ -214,7 +214,7 @@ public class StageTests
         Host.Frame();
         Assert.Equal(2, Play.Find<CardsManager>().optionSelected);
         Play.Find<CardsManager>().ContinueGame();
-        Host.Frame();
+        Play.ThroughLoading();
         Assert.Equal("Stage2-4", SceneManager.GetActiveScene().name);
 
         PlayerPrefs.SetInt("LevelAgain2-4", 1);
@@ -233,7 +233,7 @@ public class StageTests
         WinManager win = Play.Win();
         game.cardsMustAppear = false;
         win.NextLevel();
-        Host.Frame();
+        Play.ThroughLoading();
         Assert.Equal("Stage3-1", SceneManager.GetActiveScene().name);
         Assert.Equal((2, 1), (PlayerPrefs.GetInt("CurrentWorld"), PlayerPrefs.GetInt("CurrentLevelWorld3")));
 
@@ -241,7 +241,7 @@ public class StageTests
         Play.Win().NextLevel();
         Host.Frame();
         Play.Find<CardsManager>().ContinueGame();
-        Host.Frame();
+        Play.ThroughLoading();
         Assert.Equal("Stage3-1", SceneManager.GetActiveScene().name);
 
         Play.Stage(5, 10);

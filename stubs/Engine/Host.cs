@@ -1,10 +1,13 @@
 // Stand-in for the game engine's player loop, the part that hosts the game: it loads scenes by
 // name from content the host program registers, runs frames (Start, FixedUpdate with physics,
 // Update, coroutines, LateUpdate, end of frame), and holds time and input. Also the engine's
-// Time, Input, Screen, PlayerPrefs (in memory), Debug and SceneManager.
+// Time, Input, Screen, PlayerPrefs (in memory, or in a file the host names), Debug and
+// SceneManager. An asynchronous scene load takes LoadTime seconds while the scene on screen runs.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 
 namespace UnityEngine
@@ -19,6 +22,7 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<(MonoBehaviour owner, string method, double at)> invokes = new List<(MonoBehaviour, string, double)>();
         internal static readonly List<string> pendingLoads = new List<string>();
+        internal static readonly List<AsyncOperation> asyncLoads = new List<AsyncOperation>();
         internal static bool suspended;
         internal static double time, levelLoadTime, fixedAccumulator;
         internal static int frame;
@@ -30,6 +34,9 @@ namespace UnityEngine
         /// <summary>Real seconds of one frame.</summary>
         public const float FrameTime = 0.02f;
 
+        /// <summary>Real seconds one asynchronous scene load takes; loads asked for together finish one after another.</summary>
+        public static float LoadTime = 3.5f;
+
         public static IEnumerable<GameObject> Objects => objects.ToList();
 
         /// <summary>Forgets every object, as a fresh start of the program; PlayerPrefs stay.</summary>
@@ -37,7 +44,7 @@ namespace UnityEngine
         {
             foreach (GameObject go in objects.ToList()) DestroyNow(go);
             objects.Clear(); behaviours.Clear(); colliders.Clear(); bodies.Clear();
-            pendingDestroy.Clear(); coroutines.Clear(); invokes.Clear(); pendingLoads.Clear();
+            pendingDestroy.Clear(); coroutines.Clear(); invokes.Clear(); pendingLoads.Clear(); asyncLoads.Clear();
             Physics.contacts.Clear();
             Input.held.Clear(); Input.touches.Clear();
             time = levelLoadTime = fixedAccumulator = 0;
@@ -109,6 +116,11 @@ namespace UnityEngine
         static void EndOfFrame()
         {
             ProcessDestroys();
+            if (asyncLoads.Count > 0 && ++asyncLoads[0].frames >= Math.Round(LoadTime / FrameTime))
+            {
+                pendingLoads.Add(asyncLoads[0].scene);
+                asyncLoads.RemoveAt(0);
+            }
             ProcessLoads();
             ProcessDestroys();
         }
@@ -308,13 +320,32 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        static string file;
+
+        /// <summary>Host-facing: keeps the values in this file, as the device keeps them between runs: reads it now, writes each change.</summary>
+        public static void KeepIn(string path)
+        {
+            file = path;
+            values.Clear();
+            if (!File.Exists(path)) return;
+            foreach (string[] p in File.ReadAllLines(path).Select(l => l.Split('\t', 3)))
+                values[p[0]] = p[1] == "int" ? int.Parse(p[2], CultureInfo.InvariantCulture) : p[2];
+        }
+
+        static void Changed()
+        {
+            if (file == null) return;
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllLines(file, values.Select(v => v.Key + (v.Value is int i ? "\tint\t" + i.ToString(CultureInfo.InvariantCulture) : "\tstring\t" + v.Value)));
+        }
+
         public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static void SetInt(string key, int value) => values[key] = value;
+        public static void SetInt(string key, int value) { values[key] = value; Changed(); }
         public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-        public static void SetString(string key, string value) => values[key] = value;
+        public static void SetString(string key, string value) { values[key] = value; Changed(); }
         public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteKey(string key) => values.Remove(key);
-        public static void DeleteAll() => values.Clear();
+        public static void DeleteKey(string key) { values.Remove(key); Changed(); }
+        public static void DeleteAll() { values.Clear(); Changed(); }
     }
 
     public static class Debug
@@ -327,7 +358,8 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal string scene;
-        public bool isDone => !Host.pendingLoads.Contains(scene);
+        internal int frames;
+        public bool isDone => !Host.asyncLoads.Contains(this);
     }
 }
 
@@ -344,8 +376,9 @@ namespace UnityEngine.SceneManagement
 
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
-            Host.pendingLoads.Add(sceneName);
-            return new AsyncOperation { scene = sceneName };
+            var load = new AsyncOperation { scene = sceneName };
+            Host.asyncLoads.Add(load);
+            return load;
         }
 
         public static Scene GetActiveScene() => new Scene { name = Host.activeScene };
