@@ -29,7 +29,7 @@ public class DogMovement : MonoBehaviour
     {
         if (dogStops)
         {
-            if (!inertiaYet)
+            if (!inertiaYet || dogRigidbody.velocity != Vector3.zero)
             {
                 // Each obey point brakes harder, so the slide gets shorter.
                 dogRigidbody.velocity = Vector3.MoveTowards(dogRigidbody.velocity, Vector3.zero, (inertia + skillObey) * Time.deltaTime);

@@ -70,6 +70,8 @@ public class DogShop : MonoBehaviour
 		// the screen current either way.
 		CheckIfDogUnblocked();
 		UpdateDogButtonsState();
+		// The first opening selects the dog made ready above, once its keys are saved.
+		PlayerPrefs.SetInt("DogSelected",PlayerPrefs.GetInt("DogReadyToPlay"));
 		// UpdateStars already calls this when a dog resolves; this call also covers the case where
 		// no dog resolves.
 		UpdateCostSkills();

@@ -295,12 +295,12 @@ public class SheepIA : MonoBehaviour
     }
 
     /// <summary>
-    /// The sheep's trigger: other sheep inside are its flock neighbours, and the dog inside is seen,
-    /// and heard while it barks.
+    /// The sheep's trigger: other sheep whose body is inside are its flock neighbours, and the dog
+    /// inside is seen, and heard while it barks.
     /// </summary>
     private void OnTriggerEnter(Collider _other)
     {
-        SheepIA _sheep = _other.GetComponent<SheepIA>();
+        SheepIA _sheep = _other.isTrigger ? null : _other.GetComponent<SheepIA>();
         if (_sheep != null && _sheep != this && !sheepsInFlock.Contains(_sheep))
         {
             sheepsInFlock.Add(_sheep);
@@ -322,7 +322,7 @@ public class SheepIA : MonoBehaviour
 
     private void OnTriggerExit(Collider _other)
     {
-        SheepIA _sheep = _other.GetComponent<SheepIA>();
+        SheepIA _sheep = _other.isTrigger ? null : _other.GetComponent<SheepIA>();
         if (_sheep != null)
         {
             sheepsInFlock.Remove(_sheep);

@@ -333,6 +333,26 @@ public class LevelTests
     }
 
     [Fact]
+    public void FlockNeighboursAreCountedByTheirBodyNotTheirTrigger()
+    {
+        Play.Stage(1, 2);
+        SheepIA a = Get<SheepIA>("FlockSheep1"), b = Get<SheepIA>("FlockSheep2");
+        Play.Wait(0.04f);
+        Assert.Equal(new[] { b }, a.sheepsInFlock);   // FlockSheep3, 3 apart, reaches it with its trigger only
+        b.transform.position = new Vector3(-20, 0, 20);
+        Play.Wait(0.04f);
+        b.transform.position = a.transform.position - new Vector3(3, 0, 0);
+        Play.Wait(0.04f);
+        Assert.Empty(a.sheepsInFlock);
+        b.transform.position = a.transform.position - new Vector3(2, 0, 0);
+        Play.Wait(0.04f);
+        Assert.Equal(new[] { b }, a.sheepsInFlock);
+        b.transform.position = a.transform.position - new Vector3(3, 0, 0);
+        Play.Wait(0.04f);
+        Assert.Empty(a.sheepsInFlock);
+    }
+
+    [Fact]
     public void BarkedAtSheepFleeApartThenCalmDownUnlessAFenceStopsThem()
     {
         Play.Stage(1, 2);

@@ -127,6 +127,26 @@ public class StageTests
     }
 
     [Fact]
+    public void AStopBySAfterAFullStopAndDBrakesToAHaltToo()
+    {
+        GameManager game = Play.Stage(2, 1);
+        Rigidbody dog = game.dogBody.GetComponent<Rigidbody>();
+        Input.SetKey(KeyCode.RightArrow, true);
+        Play.Wait(0.5f);
+        Play.Hold(KeyCode.S, 0.1f);
+        Play.Wait(1);
+        Assert.True(game.DogMovement.inertiaYet);
+        Play.Hold(KeyCode.D, 0.1f);
+        Play.Wait(0.3f);
+        Assert.True(game.dogMoving);
+        Play.Hold(KeyCode.S, 0.1f);
+        Input.SetKey(KeyCode.RightArrow, false);
+        Play.Wait(1);
+        Assert.Equal(Vector3.zero, dog.velocity);
+        Assert.True(game.DogMovement.inertiaYet);
+    }
+
+    [Fact]
     public void Scoring()
     {
         GameManager game = Play.Stage(2, 1);
