@@ -1,5 +1,6 @@
 // The start of the game: it does the engine's part on the stand-in of stubs/, loading the scenes
-// of Scenes.cs from "Splash" on, with PlayerPrefs kept in a file between runs, and plays the game from typed commands, one a line:
+// of Scenes.cs from "Splash" on, with PlayerPrefs kept in a file between runs, and plays the game
+// from typed commands, one a line:
 //   wait S              run S seconds of frames
 //   key K S             hold key K (A, S, D, K, Q, W, X, Z, UpArrow, ...) for S seconds
 //   press K, release K  hold key K down, let it go (frames run only through other commands)
