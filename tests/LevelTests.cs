@@ -13,15 +13,11 @@ public class LevelTests
         Assert.True(Vector3.Distance(expected, actual) < tolerance, $"expected {expected}, got {actual}");
 
     // Stage 1-level reached from the menu with dog 2 selected and the given saved values.
-    static void StageWithDog2(int level, params (string key, int value)[] prefs)
+    static void StageWithDog2(int level, params (string key, int value)[] prefs) => Play.Stage(1, level, () =>
     {
-        Play.Menu();
         PlayerPrefs.SetInt("DogSelected", 2);
         foreach (var p in prefs) PlayerPrefs.SetInt(p.key, p.value);
-        PlayerPrefs.SetInt("CurrentLevelWorld1", level);
-        MainMenuManager.instance.Play();
-        Play.ThroughLoading();
-    }
+    });
 
     // ---- jobs ----
 

@@ -141,17 +141,16 @@ public class RewardTests
     [Fact]
     public void TheFirstVisitSelectsDog1SoPurchasesAddUpAndApplyInTheStage()
     {
-        Play.Menu();
-        MainMenuManager.instance.AddBones(61);
-        Play.Named("DogShop").SetActive(true);
-        DogShop shop = Play.Find<DogShop>();
-        shop.AddSkill("strength");
-        shop.AddSkill("stealth");
-        shop.AddSkill("strength");
+        Play.Stage(1, 2, () =>
+        {
+            MainMenuManager.instance.AddBones(61);
+            Play.Named("DogShop").SetActive(true);
+            DogShop shop = Play.Find<DogShop>();
+            shop.AddSkill("strength");
+            shop.AddSkill("stealth");
+            shop.AddSkill("strength");
+        });
         Assert.Equal((2, 1), (PlayerPrefs.GetInt("Dog1_Skill_strength"), PlayerPrefs.GetInt("Dog1_Skill_Stealth")));
-        PlayerPrefs.SetInt("CurrentLevelWorld1", 2);
-        MainMenuManager.instance.Play();
-        Play.ThroughLoading();
         Assert.Equal(2.5f, Play.Named("Box").GetComponent<Rigidbody>().mass);
     }
 

@@ -327,6 +327,7 @@ namespace UnityEngine
         {
             file = path;
             values.Clear();
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
             if (!File.Exists(path)) return;
             foreach (string[] p in File.ReadAllLines(path).Select(l => l.Split('\t', 3)))
                 values[p[0]] = p[1] == "int" ? int.Parse(p[2], CultureInfo.InvariantCulture) : p[2];
@@ -335,7 +336,6 @@ namespace UnityEngine
         static void Changed()
         {
             if (file == null) return;
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllLines(file, values.Select(v => v.Key + (v.Value is int i ? "\tint\t" + i.ToString(CultureInfo.InvariantCulture) : "\tstring\t" + v.Value)));
         }
 
