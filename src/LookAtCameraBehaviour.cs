@@ -8,15 +8,15 @@ public class LookAtCameraBehaviour : MonoBehaviour {
 
 	void Update () {
 
-	    // Camera.current can be null outside rendering, so the frame is skipped.
-	    if(Camera.current == null)
+	    // Without a main camera the frame is skipped.
+	    if(Camera.main == null)
 	    {
 	        return;
 	    }
 
 	    // Keeps its own Y so that only yaw turns.
-	    transform.LookAt(new Vector3(Camera.current.transform.position.x, 
+	    transform.LookAt(new Vector3(Camera.main.transform.position.x, 
 	                                 transform.position.y, 
-	                                 Camera.current.transform.position.z));
+	                                 Camera.main.transform.position.z));
 	}
 }

@@ -10,9 +10,6 @@ namespace UnityEngine
         public float fieldOfView = 60;
 
         public static Camera main => Object.FindObjectOfType<Camera>();
-
-        // The camera that renders: the main one, as nothing is drawn here.
-        public static Camera current => main;
     }
 
     public class Animator : Behaviour
