@@ -76,7 +76,7 @@ public class MovingObject : MonoBehaviour
                 
                 heading = endPoint.transform.position - transform.position;
                 distance = heading.magnitude;
-                MoveObject(heading);
+                MoveObject(heading, openSpeed);
                 yield return new WaitForSeconds(0);
             }
 
@@ -89,7 +89,7 @@ public class MovingObject : MonoBehaviour
                 {
                     heading = startPoint.transform.position - transform.position;
                     distance = heading.magnitude;
-                    MoveObject(heading);
+                    MoveObject(heading, closeSpeed);
                     yield return new WaitForSeconds(0);
                 }
                  for (int i = 0; i < bridgeColliders.Count; i++)
@@ -99,9 +99,9 @@ public class MovingObject : MonoBehaviour
                 if (activeInfiniteMovement)
                 {
                     yield return new WaitForSeconds(timeToRestart);
-                    // Loops by starting a new coroutine, which waits timeToStart again before
-                    // moving.
-                    StartCoroutine(PointToPoint1());
+                    // Loops by starting a new coroutine by name, so DesactiveMovement stops it; it
+                    // waits timeToStart again before moving.
+                    StartCoroutine("PointToPoint1");
                 }
 
             }
@@ -118,14 +118,14 @@ public class MovingObject : MonoBehaviour
         {
             heading = startPoint.transform.position - transform.position;
             distance = heading.magnitude;
-            MoveObject(heading);
+            MoveObject(heading, closeSpeed);
             yield return new WaitForSeconds(0);
         }
     }
-    private void MoveObject(Vector3 heading)
+    private void MoveObject(Vector3 heading, float speed)
     {
-        // closeSpeed scales every move, in both directions. For example, distance 2 at speed 3
-        // gives 6 units per second at that moment.
-        gameObject.transform.Translate(heading.x * Time.deltaTime * closeSpeed, heading.y * Time.deltaTime * closeSpeed, heading.z * Time.deltaTime * closeSpeed);
+        // openSpeed moves it to endPoint, closeSpeed back. For example, distance 2 at speed 3
+        // gives 6 units per second at that moment. The heading is in world space.
+        gameObject.transform.Translate(heading.x * Time.deltaTime * speed, heading.y * Time.deltaTime * speed, heading.z * Time.deltaTime * speed, Space.World);
     }
 }

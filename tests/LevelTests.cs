@@ -455,15 +455,22 @@ public class LevelTests
         platform.returnPosition = true;
         platform.activeInfiniteMovement = true;
         platform.timeToComeBack = 0.5f;
+        platform.openSpeed = 6;                                     // out twice as fast as back
+        platform.transform.rotation = Quaternion.Euler(0, 90, 0);   // its points are in world space
         Dog.position = Play.Named("Switch").transform.position;
-        Play.Wait(4.6f);
-        Assert.True(platform.transform.position.x > 5.9f);
+        Play.Wait(3.6f);
+        Assert.True(platform.transform.position.x > 5.5f);   // at closeSpeed it would be near 4.7
+        Assert.Equal(16, platform.transform.position.z, 3);
         Play.Wait(2.4f);
         Assert.True(platform.transform.position.x < 0.1f);
-        Play.Wait(2.5f);
+        Play.Wait(3);
         Assert.True(platform.transform.position.x < 0.1f);   // waits timeToRestart and timeToStart
-        Play.Wait(2);
+        Play.Wait(1.5f);
         Assert.True(platform.transform.position.x > 5);
+
+        Dog.position = new Vector3(0, 0, -6);                // off the switch: the loop stops
+        Play.Wait(6);
+        Assert.True(platform.transform.position.x < 0.1f);
     }
 
     [Fact]

@@ -4,6 +4,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    public enum Space { World, Self }
+
     public class Transform : Component
     {
         internal readonly List<Transform> children = new List<Transform>();
@@ -65,7 +67,7 @@ namespace UnityEngine
         // Along the object's own axes.
         public void Translate(Vector3 translation) => position += rotation * translation;
 
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
+        public void Translate(float x, float y, float z, Space relativeTo) => position += relativeTo == Space.World ? new Vector3(x, y, z) : rotation * new Vector3(x, y, z);
 
         public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
 
