@@ -123,6 +123,10 @@ public class SheepIAManager : MonoBehaviour {
 						tempI.scared = false;	
 					}
 				}
+				// The last sheep to leave a flock frees its slot.
+				if (tempI.idFlock > 0 && sheeps.FindAll (s => s.idFlock == tempI.idFlock).Count == 1) {
+					idFlocks [tempI.idFlock - 1] = -1;
+				}
 				tempI.idFlock = -1;
 				tempI.hasGroup = false;
 				sheepsNotGrouped.Add (tempI);

@@ -326,6 +326,20 @@ public class LevelTests
         Assert.True(copies[3].actingAlone);
         Assert.Equal("Eat", copies[3].stateAlone);
         Assert.Equal(Vector3.zero, copies[3].sheepBody.velocity);
+
+        Dog.position = new Vector3(0, 0, -10);
+        void Pairs(int pairs)   // the first pairs stand together, the others apart
+        {
+            for (int i = 0; i < 4; i++) copies[i].transform.position = new Vector3(40 + 1.5f * (i % 2), 0, 60 + 10 * (i < 2 * pairs ? i / 2 : i));
+            Play.Wait(0.06f);
+        }
+        Pairs(0);
+        Pairs(2);
+        Assert.NotEqual(copies[0].idFlock, copies[2].idFlock);   // both slots taken
+        Pairs(0);
+        Assert.All(copies, c => Assert.Equal(-1, c.idFlock));
+        Pairs(1);
+        Assert.True(copies[0].idFlock > 0 && copies[1].idFlock == copies[0].idFlock);   // parted flocks freed theirs
     }
 
     [Fact]
