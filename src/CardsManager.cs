@@ -55,6 +55,20 @@ public class CardsManager : MonoBehaviour {
     {
         if (gameManager != null)
         {
+            currentWorld_int = PlayerPrefs.GetInt("CurrentWorld");
+
+            // The saved level is read for the world after the stored index, because world keys
+            // count from 1 while CurrentWorld counts from 0.
+            if (PlayerPrefs.HasKey("CurrentLevelWorld" + (currentWorld_int + 1)))
+            {
+                currentLevel_int = PlayerPrefs.GetInt("CurrentLevelWorld" + (currentWorld_int + 1));
+            }
+            else
+            {
+                // -100 marks "no saved level" so the analytics event still carries a Level value.
+                currentLevel_int = -100;
+            }
+
             // Ordinary stages get one pick per star; the world's last stage always gets exactly
             // one pick.
             howManyButtons = gameManager.stage != "10" ? gameManager.totalStars : 1;
@@ -81,20 +95,6 @@ public class CardsManager : MonoBehaviour {
             }
 
             howManyCardsAreAvailable.text = "" + howManyButtons;
-
-            currentWorld_int = PlayerPrefs.GetInt("CurrentWorld");
-
-            // The saved level is read for the world after the stored index, because world keys
-            // count from 1 while CurrentWorld counts from 0.
-            if (PlayerPrefs.HasKey("CurrentLevelWorld" + (currentWorld_int + 1)))
-            {
-                currentLevel_int = PlayerPrefs.GetInt("CurrentLevelWorld" + (currentWorld_int + 1));
-            }
-            else
-            {
-                // -100 marks "no saved level" so the analytics event still carries a Level value.
-                currentLevel_int = -100;
-            }
 
             Analytics.CustomEvent("CARDS", new Dictionary<string, object> { { "World", "World" + currentWorld_int }, { "Level", "Level" + currentLevel_int }, { "NCards", howManyButtons } });
         }

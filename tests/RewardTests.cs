@@ -62,6 +62,7 @@ public class RewardTests
         Play.Log.Clear();
         Play.ThroughLoading();
         Assert.True(Play.Logged("[scene] Loading"));
+        Assert.Equal("Stage2-4", SceneManager.GetActiveScene().name);
     }
 
     // Seeds the game's random numbers so that the world card drawn next is the given one.
