@@ -48,6 +48,7 @@ public static class Scenes
             s.appearingImg = true;
             s.maxTimeToAppear = 1;
             s.maxTimeToStay = 1;
+            s.maxTimeToDisAppear = 1;
             s.PublisherSplashImg = Picture("Publisher", canvas);
             s.DeveloperSplashImg = Picture("Developer", canvas, false);
         });

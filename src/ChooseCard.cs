@@ -121,8 +121,7 @@ public class ChooseCard : MonoBehaviour {
                     int skin = 2;
 
                     // Goes through skins 2 to numberOfSkins and unlocks the first one without a
-                    // DogBought key; j stops the loop after one unlock. Because skin++ runs after
-                    // the unlock, the analytics value is one above the skin unlocked, or
+                    // DogBought key; the loop stops at that skin, so analytics reports it, or
                     // numberOfSkins+1 when nothing was found.
                     for (int j = 0; skin <= numberOfSkins && j<1; skin++)
                     {
@@ -136,6 +135,7 @@ public class ChooseCard : MonoBehaviour {
                             // skin 2.
                             auxiliarSprite = cardsManager.worldCardSkin[skin-2];
                             j=1;
+                            break;
                         }
                     }
                     Analytics.CustomEvent("CARD_REWARD_WORLD", new Dictionary<string, object> { { "World", "World" + gameManager.world }, { "Reward", "SkinDog"+skin } });

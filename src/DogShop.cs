@@ -358,6 +358,8 @@ public class DogShop : MonoBehaviour
 			// Writes the starting stats, so later loads of this dog find all its keys.
 			SaveSkills(_dog);
 			PlayerPrefs.SetInt("DogReadyToPlay",dogIdx);
+			// Selected too, so the refresh below keeps it the dog ready to play.
+			PlayerPrefs.SetInt("DogSelected",dogIdx);
 			UpdateDogButtonsState();
 		}
 	}

@@ -307,8 +307,8 @@ public class GameManager : Singleton<GameManager>
     {
         AudioManager.Instance.PlaySound(AudioManager.ClipNames.ladrido);
 
-        StopCoroutine(Barking());
-        StartCoroutine(Barking());
+        StopCoroutine("Barking");
+        StartCoroutine("Barking");
     }
 
     IEnumerator Barking()

@@ -205,14 +205,13 @@ public class SheepIA : MonoBehaviour
 
     public void DoStopHearDogBarking()
     {
-        StopCoroutine(StopHearDogBarking());
-        StartCoroutine(StopHearDogBarking());
+        StopCoroutine("StopHearDogBarking");
+        StartCoroutine("StopHearDogBarking");
     }
 
     IEnumerator StopHearDogBarking()
     {
-        // Barking counts as heard for 0.5s after the last call. As in SheepEscape, the
-        // StopCoroutine with a new enumerator does not reset a pending timer.
+        // Barking counts as heard for 0.5s after the last call, as each call restarts the timer.
         yield return new WaitForSeconds(0.5f);
 
         hearTheDogBarking = false;

@@ -60,8 +60,8 @@ public class splash : MonoBehaviour
 
         if (disappearingImg)
         {
-            // The fade-out lasts maxTimeToStay, but reaches full black at 1 s.
-            if (currentTime <= maxTimeToStay)
+            // The fade-out lasts maxTimeToDisAppear, but reaches full black at 1 s.
+            if (currentTime <= maxTimeToDisAppear)
             {
                 currentSplashImg.color = Color.Lerp(Color.white, Color.black, currentTime);
             }
