@@ -123,7 +123,7 @@ public class ChooseCard : MonoBehaviour {
                     // Goes through skins 2 to numberOfSkins and unlocks the first one without a
                     // DogBought key; the loop stops at that skin, so analytics reports it, or
                     // numberOfSkins+1 when nothing was found.
-                    for (int j = 0; skin <= numberOfSkins && j<1; skin++)
+                    for (; skin <= numberOfSkins; skin++)
                     {
                         key = "DogBought" + skin;
 
@@ -134,7 +134,6 @@ public class ChooseCard : MonoBehaviour {
                             // Skin numbers start at 2, so worldCardSkin[0] holds the sprite for
                             // skin 2.
                             auxiliarSprite = cardsManager.worldCardSkin[skin-2];
-                            j=1;
                             break;
                         }
                     }

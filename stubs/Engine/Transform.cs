@@ -67,7 +67,11 @@ namespace UnityEngine
         // Along the object's own axes.
         public void Translate(Vector3 translation) => position += rotation * translation;
 
-        public void Translate(float x, float y, float z, Space relativeTo) => position += relativeTo == Space.World ? new Vector3(x, y, z) : rotation * new Vector3(x, y, z);
+        public void Translate(float x, float y, float z, Space relativeTo)
+        {
+            if (relativeTo == Space.Self) Translate(new Vector3(x, y, z));
+            else position += new Vector3(x, y, z);
+        }
 
         public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
 
