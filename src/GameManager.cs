@@ -428,6 +428,8 @@ public class GameManager : Singleton<GameManager>
             {
                 cardsMustAppear = true;
                 PlayerPrefs.SetInt(levelAgain, 0);
+                // Handed on under the scene's name, which the card screen reads.
+                PlayerPrefs.SetInt("LevelAgain" + SceneManager.GetActiveScene().name, 1);
             }
         }
         else

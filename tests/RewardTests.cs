@@ -105,6 +105,14 @@ public class RewardTests
         Assert.False(PlayerPrefs.HasKey("DogUnblocked2"));
         Play.Wait(1);
         Assert.Equal(cards.worldCardSkin[1], choices[3].GetComponent<Image>().sprite);
+
+        // The replayed world's last stage gives its cards again, with a stage reward.
+        Host.LoadNow("Stage2-10");
+        Host.Frame();
+        Play.Win().RestartLevel();
+        Host.Frame();
+        CardsOf(Play.Find<CardsManager>())[0].ThisCard();
+        Assert.True(Play.Logged("CARD_REWARD_LEVEL World=World2, Level=Level10"));
     }
 
     [Fact]
