@@ -458,11 +458,8 @@ public class GameManager : Singleton<GameManager>
             // currentClip after the clip's length so the whistle can play again.
             if(AudioManager.Instance.currentClip != AudioManager.Instance.clips[(int)AudioManager.ClipNames.silbido])
             {
-                if (AudioManager.Instance.currentClip != null)
-                {
-                    AudioManager.Instance.PlaySound(AudioManager.ClipNames.silbido);
-                    Invoke("removeStopSound", AudioManager.Instance.currentClip.length);
-                }
+                AudioManager.Instance.PlaySound(AudioManager.ClipNames.silbido);
+                Invoke("removeStopSound", AudioManager.Instance.currentClip.length);
             }            
         }
 
