@@ -59,9 +59,9 @@ public class LoadingManager : MonoBehaviour {
 	{
 		int lastidx = -1;
 		while (gameObject.activeInHierarchy){
-			// Seeding from whole seconds since level load reseeds the shared Random state for the
-			// rest of the game too.
-			Random.seed = (int)Time.timeSinceLevelLoad;
+			// Seeding from the clock gives each load its own phrase order; the shared Random state
+			// of the rest of the game is reseeded too.
+			Random.seed = (int)System.DateTime.Now.Ticks;
 			int phrase_idx = Random.Range(0,phrases_str.Length);
 			// Moves to the next index, wrapping to 0, so the same phrase never shows twice in a
 			// row when there are two or more phrases.

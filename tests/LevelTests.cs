@@ -398,6 +398,8 @@ public class LevelTests
         flock.sheepsDefaultFrightenedStatus.sheepsnoiseForceChangeProbability = 1;
         flock.sheepsVelocityTransferenceProbability = 0;
         Rigidbody[] sheep = Enumerable.Range(1, 3).Select(i => Get<Rigidbody>("ForceSheep" + i)).ToArray();
+        Play.Wait(0.1f);                                                     // a full pass drops the noise of the first frame
+        foreach (Rigidbody body in sheep) body.velocity = Vector3.zero;
         Play.Wait(0.5f);
         Assert.True(sheep[0].velocity.x > 0 && sheep[2].velocity.x < 0);   // drawn together
         Assert.True(sheep[1].velocity.y < 0);                                // pushed down by the rock above
