@@ -154,7 +154,7 @@ public class ChooseCard : MonoBehaviour {
     {
         Sprite oldSprite = thisCard.GetComponent<Image>().sprite;
         int i = 1;
-        GameObject go = (GameObject)Instantiate(explosion_ps, thisCard.transform, false);
+        Instantiate(explosion_ps, thisCard.transform, false);
 
         while(i <= 3)
         {

@@ -71,7 +71,7 @@ public class GameManager : Singleton<GameManager>
     void Start()
     {
         // AUDIO SETTINGS
-        sound = AudioManager.Instance.GetComponent<AudioManager>().IsEnabledSound();
+        sound = AudioManager.Instance.IsEnabledSound();
 
         if (AudioManager.Instance.music != null)
         {

@@ -21,7 +21,7 @@ public class GravityObject : MonoBehaviour {
 			int selectedDog = PlayerPrefs.GetInt("DogSelected");
 			// Each strength point takes 0.25 off the mass: mass 3 with strength 4 becomes 2. There
 			// is no lower bound, so high strength can give zero or negative mass.
-			skillStrenght -= (float)PlayerPrefs.GetInt("Dog" + selectedDog + "_Skill_strength")*0.25f;
+			skillStrenght -= PlayerPrefs.GetInt("Dog" + selectedDog + "_Skill_strength")*0.25f;
 			myRigidbody.mass = skillStrenght;
 		}
 	}

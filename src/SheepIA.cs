@@ -242,11 +242,8 @@ public class SheepIA : MonoBehaviour
 
     float ReglaDeTresInversa(float _dist) //Llega a modificar la velocidad respecto a la distancia con el perro
     {
-        float _tempMultiplier = 0;
         // Inverse proportion with a constant of 7. The caller passes the dog distance.
-        _tempMultiplier = 7.0f / _dist;
-
-        return _tempMultiplier;
+        return 7.0f / _dist;
     }
 
     private void OnCollisionEnter(Collision _col)
@@ -441,7 +438,7 @@ public class SheepIA : MonoBehaviour
         sheepBody.velocity = Vector3.zero;
         // Kinematic while idle keeps the sheep from being pushed, except while it is touching an
         // "Obstacle".
-        sheepBody.isKinematic = (!isTrunk) ? true : false;
+        sheepBody.isKinematic = !isTrunk;
     }
 
     #endregion

@@ -382,7 +382,7 @@ public class SheepIAManagerDoT4 : MonoBehaviour
 						// ------------------------------------
 						// ------------------------------------
 						// orientation
-						dif = (Vector2)(sheeps[i].rigidbody.transform.position - dog.transform.position);
+						dif = sheeps[i].rigidbody.transform.position - dog.transform.position;
 						mag = dif.magnitude;
 						if(mag < sheepOrientNearerDistance)
 						{
@@ -407,7 +407,7 @@ public class SheepIAManagerDoT4 : MonoBehaviour
 						// ------------------------------------
 						
 						// dog frightened forces
-						dif = (Vector2)(sheeps[i].rigidbody.transform.position - dog.transform.position);
+						dif = sheeps[i].rigidbody.transform.position - dog.transform.position;
 						mag = dif.magnitude;
 						// fear from distance to dog
 						float newSheepFrightPercentDog = distanceFrightenedMultiplier * Mathf.Pow(mag, distanceFrightenedExponent);
@@ -434,7 +434,7 @@ public class SheepIAManagerDoT4 : MonoBehaviour
 						// dog barking
 
 						// dog barking frightened forces
-						dif = (Vector2)(sheeps[i].rigidbody.transform.position - Singleton<GameManager>.Instance.dogBody.gameObject.transform.position);
+						dif = sheeps[i].rigidbody.transform.position - Singleton<GameManager>.Instance.dogBody.gameObject.transform.position;
 						mag = dif.magnitude;
 						// fear from distance to dog
 						float newSheepFrightPercentBarking = distanceFrightenedMultiplier * Mathf.Pow(mag, distanceFrightenedExponent);

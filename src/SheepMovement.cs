@@ -72,7 +72,7 @@ public class SheepMovement : MonoBehaviour
 
     void Start()
     {
-        // The first wait is created here, before line 77 can randomise timeSheepChangeWay, so only
+        // The first wait is created here, before the lines below can randomise timeSheepChangeWay, so only
         // later waits use the random value.
         StartCoroutine(changeWay());
         lookForANewGroup = false;
@@ -385,9 +385,7 @@ public class SheepMovement : MonoBehaviour
     /// </summary>
     private float ReglaDeTresInversa(float _dist)
     {
-        float result = 0.0f;
-        result = 20 / _dist;
-        return result;
+        return 20 / _dist;
     }
 
     /// <summary>

@@ -232,9 +232,9 @@ public class WinManager : MonoBehaviour
     {
         // Both scenes load in single mode, so the level replaces the loading scene once it is
         // ready.
-        AsyncOperation asyncLoading = SceneManager.LoadSceneAsync("Loading");
+        SceneManager.LoadSceneAsync("Loading");
         
-        AsyncOperation async = SceneManager.LoadSceneAsync(_level);
+        SceneManager.LoadSceneAsync(_level);
         yield return null;
  
     }
