@@ -21,8 +21,8 @@ public class CameraRotation : MonoBehaviour {
 	public Transform initialPosition;
 
 	//Para swap
-	Vector2 prueba0 = new Vector2(0,0);
-	Vector2 prueba1 = new Vector2(0,0);
+	Vector2 swipeStart = new Vector2(0,0);
+	Vector2 swipeEnd = new Vector2(0,0);
 
 	private float INITIAL_DISTANCE_Y = -15f;
 	private Transform originalTransform;
@@ -95,26 +95,26 @@ public class CameraRotation : MonoBehaviour {
 			if (Input.touchCount == 0)
 			{
 				// Clears the swipe anchor when no finger is down, so the next touch starts fresh.
-				prueba0 = Vector2.zero;
-				prueba1 = Vector2.zero;
+				swipeStart = Vector2.zero;
+				swipeEnd = Vector2.zero;
 			}
 			else if (Input.touchCount == 1 && !gameManager.dogMoving)
 			{
 				Touch touch = Input.GetTouch(0);
 				if (touch.phase == TouchPhase.Began)
 				{
-					prueba0 = touch.position;
+					swipeStart = touch.position;
 				}
 				if (touch.phase == TouchPhase.Moved)
 				{
-					prueba1 = touch.position;
-					potencia = prueba0.x - prueba1.x;
+					swipeEnd = touch.position;
+					potencia = swipeStart.x - swipeEnd.x;
 					// The swipe sign picks the direction of the axis, and a longer swipe turns
 					// further: 50 px adds 5 degrees on top of the per-frame turn.
 					initialPosition.RotateAround(objectReference.position, new Vector3(0, potencia, 0), 100f*vel * Time.deltaTime + Mathf.Abs(potencia / 10f));
 					// Moves the anchor each frame so each frame uses only the new movement, not
 					// the total since the touch began.
-					prueba0 = prueba1;
+					swipeStart = swipeEnd;
 				}
 				transform.LookAt(Vector3.Lerp(initialPosition.position, objectReference.position, 5f));
 			}

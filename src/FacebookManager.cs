@@ -243,7 +243,7 @@ public class FacebookManager : MonoBehaviour {
         }
     }
 
-    private void AuthCallback2(ILoginResult _result)
+    private void PublishAuthCallback(ILoginResult _result)
     {
         Debug.Log("PUBLISH PERMISSIONS ACCEPTED");
     }
@@ -289,7 +289,7 @@ public class FacebookManager : MonoBehaviour {
 
             // Read permissions are requested first and publish permissions only after a successful
             // login.
-            FB.LogInWithPublishPermissions(new List<string>() { "publish_actions" }, AuthCallback2);
+            FB.LogInWithPublishPermissions(new List<string>() { "publish_actions" }, PublishAuthCallback);
 
         }
         else {

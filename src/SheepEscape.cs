@@ -49,9 +49,9 @@ public class SheepEscape : MonoBehaviour
         GetComponent<CapsuleCollider>().radius = radius;
     }
 
-    private void OnTriggerStay(Collider dog)
+    private void OnTriggerStay(Collider other)
     {
-        if (dog.tag == "Dog")
+        if (other.tag == "Dog")
         {
             if (barkNeeded)
             {
@@ -84,65 +84,65 @@ public class SheepEscape : MonoBehaviour
                 sheepMovement.earNear = true;
             }
         }
-        else if (!barkNeeded && dog.tag == "SheepEar")
+        else if (!barkNeeded && other.tag == "SheepEar")
         {
             // Both branches below assign the same parent object; the other sheep's own friend does
             // not change the result.
             sheepMovement.newGroup = true;
-            SheepEscape sEscape = dog.GetComponent<SheepEscape>();
+            SheepEscape sEscape = other.GetComponent<SheepEscape>();
             if (sEscape != null){
                 if (sEscape.sheepMovement.mySheepFriend != null)
                 {
                     // The partner is the parent of the trigger's object, so a "SheepEar" collider
                     // must sit under a parent.
-                    sheepMovement.mySheepFriend = dog.transform.parent.gameObject;
+                    sheepMovement.mySheepFriend = other.transform.parent.gameObject;
                 }
                 else
                 {
-                    sheepMovement.mySheepFriend = dog.transform.parent.gameObject;
+                    sheepMovement.mySheepFriend = other.transform.parent.gameObject;
                 }
             }
             else
             {
-                sheepMovement.mySheepFriend = dog.transform.parent.gameObject;
+                sheepMovement.mySheepFriend = other.transform.parent.gameObject;
             }
         }
     }
 
-    private void OnTriggerEnter(Collider dog)
+    private void OnTriggerEnter(Collider other)
     {
         // Same grouping as in OnTriggerStay, so a sheep groups on the first overlapping frame.
-        if (!barkNeeded && dog.tag == "SheepEar")
+        if (!barkNeeded && other.tag == "SheepEar")
         {
             sheepMovement.newGroup = true;
-            SheepEscape sEscape = dog.GetComponent<SheepEscape>();
+            SheepEscape sEscape = other.GetComponent<SheepEscape>();
             if (sEscape != null)
             {
                 if (sEscape.sheepMovement.mySheepFriend != null)
                 {
-                    sheepMovement.mySheepFriend = dog.transform.parent.gameObject;
+                    sheepMovement.mySheepFriend = other.transform.parent.gameObject;
                 }
                 else
                 {
-                    sheepMovement.mySheepFriend = dog.transform.parent.gameObject;
+                    sheepMovement.mySheepFriend = other.transform.parent.gameObject;
                 }
             }
             else
             {
-                sheepMovement.mySheepFriend = dog.transform.parent.gameObject;
+                sheepMovement.mySheepFriend = other.transform.parent.gameObject;
             }
         }
     }
 
-    private void OnTriggerExit(Collider dog)
+    private void OnTriggerExit(Collider other)
     {
-        if (dog.tag == "Dog")
+        if (other.tag == "Dog")
         {
             // Leaving cancels awareness at once, even while a bark timer is still running.
             sheepMovement.earNear = false;
             GetComponent<CapsuleCollider>().radius = radius;
         }
-        else if (dog.tag == "SheepEar")
+        else if (other.tag == "SheepEar")
         {
             sheepMovement.newGroup = false;
             sheepMovement.mySheepFriend = null;

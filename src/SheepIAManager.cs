@@ -39,18 +39,18 @@ public class SheepIAManager : MonoBehaviour {
 		#region  Check of the flocks and number of Flocks
 		sheepsNotGrouped.Clear ();
 		for (int i = 0; i < sheeps.Count; i++) {
-			SheepIA tempI = sheeps [i];
-			if (tempI.sheepsInFlock.Count > 0) {
-				tempI.hasGroup = true;
-				if ( tempI.idFlock == -1) {
+			SheepIA sheep = sheeps [i];
+			if (sheep.sheepsInFlock.Count > 0) {
+				sheep.hasGroup = true;
+				if ( sheep.idFlock == -1) {
 					bool hasIdFlock = false;
 
 					// An ungrouped sheep joins the first neighbour that already has a flock id.
-					for (int k = 0; k < tempI.sheepsInFlock.Count && !hasIdFlock; k++) {
+					for (int k = 0; k < sheep.sheepsInFlock.Count && !hasIdFlock; k++) {
 
-						 if(tempI.sheepsInFlock [k].idFlock != -1){
+						 if(sheep.sheepsInFlock [k].idFlock != -1){
 							hasIdFlock = true;
-							tempI.idFlock = tempI.sheepsInFlock [k].idFlock;
+							sheep.idFlock = sheep.sheepsInFlock [k].idFlock;
 						}
 					}
 
@@ -60,10 +60,10 @@ public class SheepIAManager : MonoBehaviour {
 					if (!hasIdFlock) {
 						// This returns -1 when no slot is free, and then the sheep and its
 						// neighbours stay id -1.
-						tempI.idFlock = FindFreeIDFlock ();                       
-						for (int j = 0; j < tempI.sheepsInFlock.Count; j++) {
-							tempI.sheepsInFlock [j].hasGroup = true;
-							tempI.sheepsInFlock [j].idFlock = tempI.idFlock;                         
+						sheep.idFlock = FindFreeIDFlock ();                       
+						for (int j = 0; j < sheep.sheepsInFlock.Count; j++) {
+							sheep.sheepsInFlock [j].hasGroup = true;
+							sheep.sheepsInFlock [j].idFlock = sheep.idFlock;                         
 						}
 					}
 
@@ -73,37 +73,37 @@ public class SheepIAManager : MonoBehaviour {
 
 					bool hasANewFlockMerge = false;
 					int i1 = 0, idFlock = -1;
-					while (!hasANewFlockMerge && i1 < tempI.sheepsInFlock.Count) {
+					while (!hasANewFlockMerge && i1 < sheep.sheepsInFlock.Count) {
 
-						if ((tempI.sheepsInFlock [i1].idFlock != -1 && tempI.idFlock != -1 )&& (tempI.sheepsInFlock [i1].idFlock != tempI.idFlock  )) {
+						if ((sheep.sheepsInFlock [i1].idFlock != -1 && sheep.idFlock != -1 )&& (sheep.sheepsInFlock [i1].idFlock != sheep.idFlock  )) {
 							
 							hasANewFlockMerge = true;
 							// When two flocks touch, both take the lower id, so merges always move
 							// toward the smaller id.
-							idFlock = Mathf.Min ( tempI.sheepsInFlock [i1].idFlock, tempI.idFlock);
+							idFlock = Mathf.Min ( sheep.sheepsInFlock [i1].idFlock, sheep.idFlock);
 						}
 
 						i1++;
 					}
 
 					if (hasANewFlockMerge) {                        
-						tempI.idFlock = idFlock;
-						for (int j = 0; j < tempI.sheepsInFlock.Count; j++) {
-							tempI.sheepsInFlock [j].idFlock = idFlock;                         
+						sheep.idFlock = idFlock;
+						for (int j = 0; j < sheep.sheepsInFlock.Count; j++) {
+							sheep.sheepsInFlock [j].idFlock = idFlock;                         
 						}
 					} 
 					int l = 0;
 					// The slot table is rebuilt from the ids still in use, so the slots of
 					// merged-away flocks become free. Id n is stored at index n-1.
-					int[] tempA = new int[idFlocks.Length];
-					for(int k = 0; k < tempA.Length;k++){
+					int[] usedIdFlocks = new int[idFlocks.Length];
+					for(int k = 0; k < usedIdFlocks.Length;k++){
 						
-						tempA[k] = -1;
+						usedIdFlocks[k] = -1;
 					}
 					while (l < sheeps.Count) {
 						if(sheeps[l].idFlock > 0 ){
-							if(tempA [sheeps[l].idFlock-1] == -1){
-							tempA [sheeps[l].idFlock -1] = sheeps [l].idFlock;
+							if(usedIdFlocks [sheeps[l].idFlock-1] == -1){
+							usedIdFlocks [sheeps[l].idFlock -1] = sheeps [l].idFlock;
 							}
 
 						}
@@ -111,25 +111,25 @@ public class SheepIAManager : MonoBehaviour {
 						l++;
 					}
 				
-					idFlocks = tempA;
+					idFlocks = usedIdFlocks;
 				}
 
 
 
 			} else {
 				// A sheep with no neighbours leaves its flock and stops being scared.
-				if (tempI.hasGroup) {
-					if (tempI.scared) {
-						tempI.scared = false;	
+				if (sheep.hasGroup) {
+					if (sheep.scared) {
+						sheep.scared = false;	
 					}
 				}
 				// The last sheep to leave a flock frees its slot.
-				if (tempI.idFlock > 0 && sheeps.FindAll (s => s.idFlock == tempI.idFlock).Count == 1) {
-					idFlocks [tempI.idFlock - 1] = -1;
+				if (sheep.idFlock > 0 && sheeps.FindAll (s => s.idFlock == sheep.idFlock).Count == 1) {
+					idFlocks [sheep.idFlock - 1] = -1;
 				}
-				tempI.idFlock = -1;
-				tempI.hasGroup = false;
-				sheepsNotGrouped.Add (tempI);
+				sheep.idFlock = -1;
+				sheep.hasGroup = false;
+				sheepsNotGrouped.Add (sheep);
 			}
 
 
@@ -137,12 +137,12 @@ public class SheepIAManager : MonoBehaviour {
 
 		#region Go back to NotScared Status For those ones who can´t be grouped
 		for (int i = 0; i < sheepsNotGrouped.Count; i++) { 
-			SheepIA tempI = sheepsNotGrouped [i];
+			SheepIA sheep = sheepsNotGrouped [i];
             // Lone sheep go back to eating only when no other behaviour is active.
-            if (!tempI.actingAlone && !tempI.scared && !tempI.obstacleFound && (!tempI.countToNormal && !tempI.hearTheDogBarking)) {
+            if (!sheep.actingAlone && !sheep.scared && !sheep.obstacleFound && (!sheep.countToNormal && !sheep.hearTheDogBarking)) {
 
-				tempI.actingAlone = true;
-				tempI.stateAlone = "Eat";
+				sheep.actingAlone = true;
+				sheep.stateAlone = "Eat";
 			}
 		}//
 		#endregion
@@ -172,16 +172,16 @@ public class SheepIAManager : MonoBehaviour {
 	private bool isScaredGroup(int _idFlock){
 		bool isScared = false;
 		int i = 0;
-		List <SheepIA> tempOvejas = new List<SheepIA> ();
+		List <SheepIA> flockSheeps = new List<SheepIA> ();
 		while (i < sheeps.Count) {
 			if (sheeps [i].idFlock == _idFlock) {
-				tempOvejas.Add (sheeps [i]);	
+				flockSheeps.Add (sheeps [i]);	
 			}
 			i++;
 		}
 		i = 0;
-		while (i < tempOvejas.Count && !isScared) {
-			if(tempOvejas[i].seeTheDog){
+		while (i < flockSheeps.Count && !isScared) {
+			if(flockSheeps[i].seeTheDog){
 				isScared = true;
 
 			}
@@ -196,16 +196,16 @@ public class SheepIAManager : MonoBehaviour {
 	private bool isBarkingGroup(int _idFlock){
 		bool isBark = false;
 		int i = 0;
-		List <SheepIA> tempOvejas = new List<SheepIA> ();
+		List <SheepIA> flockSheeps = new List<SheepIA> ();
 		while (i < sheeps.Count) {
 			if (sheeps [i].idFlock == _idFlock) {
-				tempOvejas.Add (sheeps [i]);	
+				flockSheeps.Add (sheeps [i]);	
 			}
 			i++;
 		}
 		i = 0;
-		while (i < tempOvejas.Count && !isBark) {
-			if(tempOvejas[i].hearTheDogBarking){
+		while (i < flockSheeps.Count && !isBark) {
+			if(flockSheeps[i].hearTheDogBarking){
 				isBark = true;
 
 			}
@@ -219,37 +219,37 @@ public class SheepIAManager : MonoBehaviour {
 
 	private void NotScaredGroup(int _idFlock){
 		int i = 0;
-		List <SheepIA> tempOvejas = new List<SheepIA> ();
+		List <SheepIA> flockSheeps = new List<SheepIA> ();
 		while (i < sheeps.Count) {
 			if (sheeps [i].idFlock == _idFlock) {
-				tempOvejas.Add (sheeps [i]);	
+				flockSheeps.Add (sheeps [i]);	
 			}
 			i++;
 		}
 		i = 0;
-		while (i < tempOvejas.Count) {
-			tempOvejas [i].actingAlone = false;
+		while (i < flockSheeps.Count) {
+			flockSheeps [i].actingAlone = false;
 			// Scared sheep do not stop at once. They switch to countToNormal, and sheep still
 			// reacting to a bark keep moving.
-			if (tempOvejas [i].scared || tempOvejas [i].countToNormal) {
-				tempOvejas [i].scared = false;
-				tempOvejas [i].countToNormal = true;
+			if (flockSheeps [i].scared || flockSheeps [i].countToNormal) {
+				flockSheeps [i].scared = false;
+				flockSheeps [i].countToNormal = true;
 			}
-			else if(!tempOvejas[i].hearTheDogBarking){
-				tempOvejas [i].Stop ();
+			else if(!flockSheeps[i].hearTheDogBarking){
+				flockSheeps [i].Stop ();
 			}
 			i++;
 		}
 
 	}
 	private void ScaredGroup(int _idFlock){
-		List <SheepIA> tempOvejas = new List<SheepIA> ();
+		List <SheepIA> flockSheeps = new List<SheepIA> ();
 		int i = 0;
 		//Recogemos en la lista todas las ovejas que pertenezcan a esa manada
 		i = 0;
 		while (i < sheeps.Count) {
 			if (sheeps [i].idFlock == _idFlock) {
-				tempOvejas.Add (sheeps [i]);
+				flockSheeps.Add (sheeps [i]);
 			}
 			i++;
 		}
@@ -257,8 +257,8 @@ public class SheepIAManager : MonoBehaviour {
 		// con esa posición conseguiremos la rotación para que puedan correr todas las ovejas en la misma dirección
 		Vector3 _distanceToDog = Vector3.zero;
 		i = 0;
-		while (i < tempOvejas.Count) {
-			_distanceToDog += tempOvejas [i].transform.position - tempOvejas [i].dog_go.transform.position ;
+		while (i < flockSheeps.Count) {
+			_distanceToDog += flockSheeps [i].transform.position - flockSheeps [i].dog_go.transform.position ;
 
 			i++;
 		}
@@ -266,52 +266,50 @@ public class SheepIAManager : MonoBehaviour {
 		// The average sheep-minus-dog vector, so the whole flock runs in one direction away from
 		// the dog. For example, offsets (2,0,0) and (4,0,2) average to (3,0,1). The list is never
 		// empty, because the id came from a live sheep.
-		_distanceToDog/= tempOvejas.Count; //Promedio de distancia perro-oveja
+		_distanceToDog/= flockSheeps.Count; //Promedio de distancia perro-oveja
 		// Recoge la distancia de todas, la divide respecto de el numero de ovejas y modifica la rotación
 
-		Vector3 posInitialRunningSheeps = new Vector3 ();
 		i = 0;
-		while (i < tempOvejas.Count) {
-			tempOvejas[i].sheepBody.isKinematic = false;
-			tempOvejas[i].scared = true;
-			tempOvejas [i].countToNormal = false;
-			tempOvejas [i].actingAlone = false;
-			tempOvejas [i].obstacleFound = false;
-			posInitialRunningSheeps = _distanceToDog;
-			tempOvejas [i].rX = posInitialRunningSheeps.x ;
-			tempOvejas [i].rZ = posInitialRunningSheeps.z ;
+		while (i < flockSheeps.Count) {
+			flockSheeps[i].sheepBody.isKinematic = false;
+			flockSheeps[i].scared = true;
+			flockSheeps [i].countToNormal = false;
+			flockSheeps [i].actingAlone = false;
+			flockSheeps [i].obstacleFound = false;
+			flockSheeps [i].rX = _distanceToDog.x ;
+			flockSheeps [i].rZ = _distanceToDog.z ;
 			i++;
 		}
 
 	}
 
 	private void FrightenedGroup(int _idFlock){
-		List <SheepIA> tempOvejas = new List<SheepIA> ();
+		List <SheepIA> flockSheeps = new List<SheepIA> ();
 		int i = 0;
 		//Recogemos en la lista todas las ovejas que pertenezcan a esa manada
 		i = 0;
 		while (i < sheeps.Count) {
 			if (sheeps [i].idFlock == _idFlock) {
-				tempOvejas.Add (sheeps [i]);
+				flockSheeps.Add (sheeps [i]);
 			}
 			i++;
 		}
 		Vector3 _distanceToDog = Vector3.zero;
 		i = 0;
-		while (i < tempOvejas.Count) {
+		while (i < flockSheeps.Count) {
 			// Unlike ScaredGroup, each sheep flees along its own offset from the dog. The offsets
 			// are not averaged.
-			_distanceToDog = tempOvejas [i].transform.position - tempOvejas [i].dog_go.transform.position ;
+			_distanceToDog = flockSheeps [i].transform.position - flockSheeps [i].dog_go.transform.position ;
 
-			tempOvejas[i].sheepBody.isKinematic = false;
-			tempOvejas[i].scared = false;
-			tempOvejas [i].countToNormal = false;
-			tempOvejas [i].actingAlone = false;
-			tempOvejas [i].obstacleFound = false;
-			tempOvejas[i].hearTheDogBarking = true;
-			tempOvejas[i].DoStopHearDogBarking();
-			tempOvejas [i].rX = _distanceToDog.x ;
-			tempOvejas [i].rZ = _distanceToDog.z ;
+			flockSheeps[i].sheepBody.isKinematic = false;
+			flockSheeps[i].scared = false;
+			flockSheeps [i].countToNormal = false;
+			flockSheeps [i].actingAlone = false;
+			flockSheeps [i].obstacleFound = false;
+			flockSheeps[i].hearTheDogBarking = true;
+			flockSheeps[i].DoStopHearDogBarking();
+			flockSheeps [i].rX = _distanceToDog.x ;
+			flockSheeps [i].rZ = _distanceToDog.z ;
 			i++;
 		}
 
