@@ -37,7 +37,7 @@ public class MovingObject : MonoBehaviour
         distance = heading.magnitude;
         if (!activateNeeded && bridgeColliders.Count == 0)
         {
-            StartCoroutine(PointToPoint1());
+            StartCoroutine(MoveToEnd());
         }
         // Speeds are clamped after the coroutine starts. This still takes effect in time, because
         // the coroutine first waits timeToStart.
@@ -54,16 +54,16 @@ public class MovingObject : MonoBehaviour
     {
         // String names are needed here, because StopCoroutine by name only stops coroutines that
         // were started by name.
-        StopCoroutine("PointToPoint2");
-        StartCoroutine("PointToPoint1");
+        StopCoroutine("MoveToStart");
+        StartCoroutine("MoveToEnd");
     }
 
     public void DesactiveMovement()
     {
-        StopCoroutine("PointToPoint1");
-        StartCoroutine("PointToPoint2");
+        StopCoroutine("MoveToEnd");
+        StartCoroutine("MoveToStart");
     }
-    private IEnumerator PointToPoint1()
+    private IEnumerator MoveToEnd()
     {
         yield return new WaitForSeconds(timeToStart);
         if (bridgeColliders.Count == 0)
@@ -101,7 +101,7 @@ public class MovingObject : MonoBehaviour
                     yield return new WaitForSeconds(timeToRestart);
                     // Loops by starting a new coroutine by name, so DesactiveMovement stops it; it
                     // waits timeToStart again before moving.
-                    StartCoroutine("PointToPoint1");
+                    StartCoroutine("MoveToEnd");
                 }
 
             }
@@ -110,7 +110,7 @@ public class MovingObject : MonoBehaviour
 
     }
 
-    private IEnumerator PointToPoint2()
+    private IEnumerator MoveToStart()
     {
         heading = startPoint.transform.position - transform.position;
         distance = heading.magnitude;
