@@ -72,8 +72,8 @@ public class SheepMovement : MonoBehaviour
 
     void Start()
     {
-        // The first wait is created here, before the lines below can randomise timeSheepChangeWay, so only
-        // later waits use the random value.
+        // The first wait is created here, before the lines below can randomise timeSheepChangeWay,
+        // so only later waits use the random value.
         StartCoroutine(changeWay());
         lookForANewGroup = false;
         finalDir = Vector3.zero;
